@@ -1,3 +1,4 @@
+using GameFramework;
 using GameFramework.Resource;
 using System;
 using System.Collections.Generic;
