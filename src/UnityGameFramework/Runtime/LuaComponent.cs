@@ -20,7 +20,7 @@ namespace UnityGameFramework.Runtime
         private LuaTable msgluaTable;
         private XLua.LuaFunction mFirMsgFuc;
         /// <summary>
-        /// Keyed by TextAsset name; every require goes through CustomLoaderMethod, so modules must
+        /// Keyed by module name; every require goes through CustomLoaderMethod, so modules must
         /// be cached before DoString needs them.
         /// </summary>
         private Dictionary<string, byte[]> m_CachedLuaScripts = new Dictionary<string, byte[]>();
@@ -33,7 +33,7 @@ namespace UnityGameFramework.Runtime
             IsStart = false;
             mluaEnv.AddBuildin("rapidjson", XLua.LuaDLL.Lua.LoadRapidJson);
             mluaEnv.DoString(@"require ""Common/entry""");
-            msgluaTable = SingletonCS<XLuaMgr>.Instance.LuaEnv.Global.Get<LuaTable>("MessageManager");
+            msgluaTable = mluaEnv.Global.Get<LuaTable>("MessageManager");
             mFirMsgFuc = msgluaTable.Get<XLua.LuaFunction>("FireMessage");
         }
         private void CreateLuaEnv()
@@ -94,6 +94,8 @@ namespace UnityGameFramework.Runtime
                         LoadCount--;
                         continue;
                     }
+                    // 缓存的键是去掉Lua目录前缀和".lua.txt"后缀的路径，与require的模块名一致
+                    string name = str[i].Replace("\\", "/").Replace("Assets/Art/Lua/", "").Replace(".lua.txt", "");
                     ResourceManager.Load(str[i].Replace("\\", "/"), (asset) =>
                     {
                         TextAsset config = asset as TextAsset;
@@ -104,10 +106,10 @@ namespace UnityGameFramework.Runtime
 
                         // 缓存到LuaScripts 
 
-                        if (!m_CachedLuaScripts.ContainsKey(config.name))
+                        if (!m_CachedLuaScripts.ContainsKey(name))
                         {
 
-                            m_CachedLuaScripts.Add(config.name, config.bytes);
+                            m_CachedLuaScripts.Add(name, config.bytes);
                         }
                         // Only successful loads reach this line, so IsReady waits until every
                         // listed file has arrived.
