@@ -1,0 +1,2 @@
+-- 热更入口
+print("hotfixluaenter run")
