@@ -131,7 +131,9 @@ namespace UnityGameFramework.Runtime
                     asset = new TextAsset(name, File.ReadAllBytes(file));
                     break;
             }
-            return loaded[key] = asset;
+            // Prefabs keep one identity; other assets are read anew on each load.
+            if (asset is GameObject) loaded[key] = asset;
+            return asset;
         }
 
         void Update()

@@ -14,7 +14,7 @@ namespace UnityEngine
     {
         internal static List<GameObject> all = new List<GameObject>();
         internal static List<GameObject> toDestroy = new List<GameObject>();
-        internal static List<(MonoBehaviour owner, string method, float due)> invokes = new List<(MonoBehaviour, string, float)>();
+        internal static List<(MonoBehaviour owner, string method, double due)> invokes = new List<(MonoBehaviour, string, double)>();
         internal static List<(MonoBehaviour owner, IEnumerator routine)> routines = new List<(MonoBehaviour, IEnumerator)>();
         static Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
 
@@ -56,7 +56,7 @@ namespace UnityEngine
                 Send(b, "Start");
             }
             foreach (var b in Running().Where(b => b.started)) Send(b, "Update");
-            foreach (var inv in invokes.Where(i => i.due <= Time.time + 1e-4f).ToList())
+            foreach (var inv in invokes.Where(i => i.due <= Time.frameTime + 1e-6).ToList())
             {
                 invokes.Remove(inv);
                 if (!inv.owner.Dead) Send(inv.owner, inv.method);
@@ -282,7 +282,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            Engine.invokes.Add((this, methodName, Time.time + time));
+            Engine.invokes.Add((this, methodName, Time.frameTime + time));
         }
 
         public void CancelInvoke(string methodName)
@@ -455,10 +455,10 @@ namespace UnityEngine
 
     public static class Time
     {
-        internal static float frameTime;
+        internal static double frameTime;
         static System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
         public static float deltaTime = 0.02f;
-        public static float time { get { return frameTime; } }
+        public static float time { get { return (float)frameTime; } }
         public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
     }
 
