@@ -22,6 +22,7 @@ public class WindowTests : GameTest
         var main = Main;
         var notify = Open("NotifyWindow");
         Assert.Same(notify, WindowManager.GetCurrentWindow());
+        Assert.Same(notify, WindowManager.OpenWindow("NotifyWindow"));
         Assert.False(main.Actived);
         Assert.True(main.MainObject.activeSelf);
         WindowManager.CloseCurrentWindow();
