@@ -3,6 +3,11 @@ using UnityEngine;
 
 public class UIAnimationMove : UIAnimationBase
 {
+    /// <summary>
+    /// 1：从右边移入、向右边移出；-1：方向相反（UIAnimationMoveBack）
+    /// </summary>
+    protected float m_dir = 1;
+
     public override void AnimateShow(WindowBase ui, System.Action reallyShow)
     {
         // Centring the pivot and anchors puts anchoredPosition zero at the parent's centre; the
@@ -13,11 +18,11 @@ public class UIAnimationMove : UIAnimationBase
 
         ui.CachedRect.anchoredPosition = Vector2.zero;
 
-        ui.CachedRect.anchoredPosition += new Vector2(ui.CachedRect.sizeDelta.x, 0);
+        ui.CachedRect.anchoredPosition += new Vector2(m_dir * ui.CachedRect.sizeDelta.x, 0);
 
         // The relative move slides back one width over 0.5 s, e.g. with width 800 it goes from x
         // 800 to 0.
-        ui.CachedRect.DOBlendableLocalMoveBy(new Vector2(-ui.CachedRect.sizeDelta.x, 0), 0.5f).OnComplete(() =>
+        ui.CachedRect.DOBlendableLocalMoveBy(new Vector2(-m_dir * ui.CachedRect.sizeDelta.x, 0), 0.5f).OnComplete(() =>
         {
             reallyShow();
         });
@@ -26,7 +31,7 @@ public class UIAnimationMove : UIAnimationBase
     public override void AnimateHide(WindowBase ui, System.Action reallyHide)
     {
         // Slides right by one width from the window's current position.
-        ui.CachedRect.DOBlendableLocalMoveBy(new Vector2(ui.CachedRect.sizeDelta.x, 0), 0.5f).OnComplete(() =>
+        ui.CachedRect.DOBlendableLocalMoveBy(new Vector2(m_dir * ui.CachedRect.sizeDelta.x, 0), 0.5f).OnComplete(() =>
         {
             reallyHide();
         });

@@ -121,8 +121,9 @@ namespace DG.Tweening
 
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
         {
-            float from = 0;
-            return DOTween.Play(new Tweener { target = target, duration = duration, start = () => from = target.alpha, apply = p => target.alpha = from + (endValue - from) * p });
+            var t = DOTween.To(() => target.alpha, x => target.alpha = x, endValue, duration);
+            t.target = target;
+            return t;
         }
 
         public static Tweener DOScale(this Transform target, float endValue, float duration)
