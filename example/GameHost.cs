@@ -3,6 +3,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using ShatterToolkit;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityGameFramework.Runtime;
@@ -30,6 +31,9 @@ public static class GameHost
         foreach (var layer in new[] { "AlwaysBottom", "Normal", "AlwaysTop" })
             new GameObject(layer).transform.SetParent(uiRoot.transform);
         new GameObject("UICanvas").AddComponent<Canvas>();
+        var windows = uiRoot.AddComponent<WindowManager>();
+        windows.FirstWindow = "GameMainWindow";
+        windows.PreLoadWindows = new[] { "NotifyWindow" };
 
         var main = Prefab("GameMainWindow");
         var button = new GameObject("button");
@@ -42,15 +46,22 @@ public static class GameHost
         var bg = Prefab("bg1");
         bg.AddComponent<DeskBgCtr>();
         ResourceComponent.RegisterPrefab("Assets/Art/Model/bg1.prefab", bg);
+        foreach (var food in new[] { "apple", "watermelon" })
+        {
+            var model = Prefab(food);
+            for (int i = 0; i < 2; i++)
+            {
+                var part = new GameObject(food + "_" + i);
+                part.transform.SetParent(model.transform);
+                part.AddComponent<ShatterTool>();
+            }
+            ResourceComponent.RegisterPrefab("Assets/Art/Model/" + food + ".prefab", model);
+        }
 
         var loading = new GameObject("ResLoading");
         var resLoading = loading.AddComponent<ResLoading>();
         resLoading.vSliLoadPro = loading.AddComponent<Slider>();
         resLoading.vTxtLoadPro = loading.AddComponent<Text>();
-
-        var windows = new GameObject("WindowManager").AddComponent<WindowManager>();
-        windows.FirstWindow = "GameMainWindow";
-        windows.PreLoadWindows = new[] { "NotifyWindow" };
 
         var fight = new GameObject("FightManager");
         new GameObject("knife").AddComponent<Knife>().transform.SetParent(fight.transform);

@@ -900,7 +900,7 @@ public class WindowManager : MonoBehaviour, PreloadInterFace
     {
         if (m_self != null)
         {
-            // Deactivates the manager's own GameObject, which does not touch the separate UIRoot.
+            // Deactivates the manager's own GameObject, UIRoot, which holds every window.
             m_self.gameObject.SetActive(false);
         }
     }

@@ -11,7 +11,7 @@ public class DataTests : GameTest
     public void TablesLoadIntoTheirSerializeClassesAndDataManager()
     {
         var shop = SingletonCS<TableMgr>.Instance.GetTableData(TableID.Shop) as ShopSerialize;
-        Assert.Equal(4, shop.mShops.Count);
+        Assert.Equal(5, shop.mShops.Count);
         Assert.Equal(shop.mShops.Cast<TableData>(), shop.Data);
         foreach (TableID id in System.Enum.GetValues(typeof(TableID)))
             Assert.Equal(id + "Serialize", SingletonCS<TableMgr>.Instance.GetTableData(id).GetType().Name);

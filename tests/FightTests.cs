@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using ShatterToolkit;
 using UnityEngine;
 using Xunit;
 
@@ -45,17 +46,70 @@ public class FightTests : GameTest
         Assert.Equal(FightStatus.Execute, Fight.Status);
     }
 
-    [Fact]
-    public void ChangeFoodPutsTheChosenFoodInTheDiscardedSlot()
+    /// <summary>Runs with only the given foods unlocked and ufoodid set to chosen.</summary>
+    static void WithFoods(int chosen, int[] unlocked, System.Action action)
     {
-        var last = Foods().Last();
-        int count = Foods().Count;
-        Fight.ChangeFood();
-        Game.Frames(1);
-        Assert.Equal(count, Foods().Count);
-        Assert.Equal(Player.data.ufoodid.ToString(), Foods().Last().name);
-        Assert.Equal(last.localPosition.z, Foods().Last().localPosition.z, 3);
-        Assert.True(Fight.isChoose);
+        var data = Player.data;
+        var (ufoodid, unLockFoods) = (data.ufoodid, data.unLockFoods);
+        data.ufoodid = chosen;
+        data.unLockFoods = unlocked.ToList();
+        try
+        {
+            action();
+        }
+        finally
+        {
+            (data.ufoodid, data.unLockFoods) = (ufoodid, unLockFoods);
+        }
+    }
+
+    [Fact]
+    public void ChangeFoodPutsTheChosenFoodInTheDiscardedSlotForThreeSpawns()
+    {
+        WithFoods(1003, new[] { 1002 }, () =>
+        {
+            var last = Foods().Last();
+            int count = Foods().Count;
+            Fight.ChangeFood();
+            Game.Frames(1);
+            Assert.Equal(count, Foods().Count);
+            Assert.Equal("1003", Foods().Last().name);
+            Assert.Equal(last.localPosition.z, Foods().Last().localPosition.z, 3);
+            Assert.True(Fight.isChoose);
+
+            var names = new List<string>();
+            string log = Game.Capture(() =>
+            {
+                for (int i = 0; i < 3; i++)
+                {
+                    Fight.SetStatus(FightStatus.Execute);
+                    Fight.SetStatus(FightStatus.Ready);
+                    names.Add(Foods().Last().name);
+                }
+            });
+            Assert.Equal(new[] { "1003", "1003", "1002" }, names);
+            Assert.False(Fight.isChoose);
+            Assert.Single(log.Split("LUA: MainWindow.ResetUseState").Skip(1));
+            Game.Frames(90);
+        });
+    }
+
+    [Fact]
+    public void WatermelonPartsShatterOnlyWhileInvincibleAndGetConsecutiveIndices()
+    {
+        WithFoods(1002, new[] { 1002 }, () =>
+        {
+            foreach (bool invincible in new[] { false, true })
+            {
+                Fight.invincible = invincible;
+                Fight.ChangeFood();
+                var parts = Children(Foods().Last()).Select(t => t.GetComponent<ShatterTool>()).ToList();
+                Assert.Equal(2, parts.Count);
+                Assert.All(parts, part => Assert.Equal(invincible, part.enabled));
+                Assert.Equal(parts[0].Index + 1, parts[1].Index);
+            }
+            Fight.invincible = false;
+        });
     }
 
     [Fact]
@@ -86,12 +140,13 @@ public class FightTests : GameTest
     public void TryKnifeShowsOnlyTheChosenKnifeAndAutoCutMovesIt()
     {
         Assert.True(Knife("2001").gameObject.activeSelf);
-        Fight.TryKnife(1001);
-        Game.Frames(2);
-        Assert.True(Knife("1001").gameObject.activeSelf);
+        Assert.False(Knife("2002").gameObject.activeSelf);
+        Fight.TryKnife(2002);
+        Assert.True(Knife("2002").gameObject.activeSelf);
         Assert.False(Knife("2001").gameObject.activeSelf);
+        Assert.Same(Knife("2002"), Fight.KnifeCtrl.vKLCtrl.vCurKnife);
         Fight.TryKnife(2001);
-        Assert.False(Knife("1001").gameObject.activeSelf);
+        Assert.False(Knife("2002").gameObject.activeSelf);
         Assert.Same(Knife("2001"), Fight.KnifeCtrl.vKLCtrl.vCurKnife);
 
         float z = Fight.KnifeCtrl.transform.localPosition.z;
@@ -155,8 +210,11 @@ public class FightTests : GameTest
 
             Fight.isChoose = false;
             Fight.MidasTouch();
-            Fight.SetStatus(FightStatus.Ready);
-            Assert.Equal("1001", Foods().Last().name);
+            WithFoods(1003, new[] { 1003 }, () =>
+            {
+                Fight.SetStatus(FightStatus.Ready);
+                Assert.Equal("1001", Foods().Last().name);
+            });
             Game.Frames(61);
             Assert.False(Fight.IsInvoking("CancelMidas"));
             Assert.Equal(FightStatus.Execute, Fight.Status);

@@ -15,6 +15,8 @@ public static class Game
     static readonly StringBuilder log = new StringBuilder();
     public static readonly string BootLog;
     public static readonly int BootFoods;
+    /// <summary>The NotifyWindow that WindowManager preloaded during the boot.</summary>
+    public static readonly WindowBase PreloadedNotify;
     public static readonly string Root;
 
     static Game()
@@ -30,6 +32,7 @@ public static class Game
         if (!GameHost.RunUntil(GameHost.Started)) throw new Exception("the game did not start:\n" + log);
         BootLog = log.ToString();
         BootFoods = FightManager.Instance.handleObj.Find("fruit").childCount;
+        PreloadedNotify = WindowManager.Instance.CommonPannel.Find("NotifyWindow(Clone)").GetComponent<WindowBase>();
     }
 
     public static string Log

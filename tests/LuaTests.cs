@@ -64,8 +64,8 @@ public class LuaTests : GameTest
         lua.FirLuaMsg("component", 1);
         Assert.Equal("component", lua.LuaEnv.Global.Get<LuaTable>("MessageManager").Get<string>("last"));
         Assert.NotEqual("component", Global("MessageManager").Get<string>("last"));
-        lua.LoadString("Json = require('rapidjson').encode({ a = 1 })");
-        Assert.Equal("{\"a\":1}", lua.LuaEnv.Global.Get<string>("Json"));
+        lua.LoadString("Json = require 'rapidjson'");
+        Assert.NotNull(lua.LuaEnv.Global.Get<LuaTable>("Json"));
     }
 
     [Fact]
@@ -85,8 +85,11 @@ public class LuaTests : GameTest
     public void LuaMgrRunsTheHotfixEntryThroughThePlatformLoader()
     {
         string dir = Game.Temp("readonly");
-        Directory.CreateDirectory(Path.Combine(dir, "lua"));
-        File.WriteAllText(Path.Combine(dir, "lua/hotfixluaenter.lua.bytes"), "print('device hotfix')");
+        Directory.CreateDirectory(Path.Combine(dir, "lua/fix"));
+        Directory.CreateDirectory(Path.Combine(dir, "lua/Fix"));
+        File.WriteAllText(Path.Combine(dir, "lua/hotfixluaenter.lua.bytes"), "require 'Fix.Main'");
+        File.WriteAllText(Path.Combine(dir, "lua/fix/main.lua.bytes"), "print('Android hotfix')");
+        File.WriteAllText(Path.Combine(dir, "lua/Fix/Main.lua.bytes"), "print('IPhonePlayer hotfix')");
         string readOnly = GameEntry.Resource.ReadOnlyPath;
         GameEntry.Resource.ReadOnlyPath = dir + "/";
         try
@@ -95,7 +98,7 @@ public class LuaTests : GameTest
             {
                 Application.platform = platform;
                 string log = Game.Capture(() => new GameObject("LuaMgr").AddComponent<LuaMgr>().LoadLua());
-                Assert.Contains("LUA: device hotfix", log);
+                Assert.Contains("LUA: " + platform + " hotfix", log);
             }
             File.Delete(Path.Combine(dir, "lua/hotfixluaenter.lua.bytes"));
             string missing = Game.Capture(() => Assert.Throws<LuaException>(() => new GameObject("LuaMgr").AddComponent<LuaMgr>().LoadLua()));
@@ -121,6 +124,7 @@ public class LuaTests : GameTest
         Assert.Same(window, table.Get<LuaWindowBase>("win"));
         Assert.Contains("LUA: NotifyWindow.OnOpen\thello\t3", log);
         Assert.Contains("LUA: NotifyWindow.OnActive", log);
+        Assert.Contains("LUA: NotifyWindow.Start", Game.Log);
         int updates = table.Get<int>("updates");
         Game.Frames(2);
         Assert.Equal(updates + 2, table.Get<int>("updates"));

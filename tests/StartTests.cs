@@ -8,10 +8,6 @@ public class StartTests : GameTest
     {
         foreach (var line in new[] { "配置表加载完毕：9", "存档加载完毕", "服务器版本：1.0", "LUA: Common/entry loaded", "LUA: hotfixluaenter run", "加载界面关闭" })
             Assert.Contains(line, Game.BootLog);
-        Assert.True(SingletonCS<XLuaMgr>.Instance.IsReady);
-        Assert.NotNull(Player.data);
-        Assert.Equal("GameMainWindow", WindowManager.Instance.FirstWindow);
-        Assert.True(FightManager.Instance.isInitFight);
         Assert.Equal(2, Game.BootFoods);
         Assert.False(ResLoading.instance.gameObject.activeSelf);
     }

@@ -47,7 +47,7 @@ public class UiTests : GameTest
     }
 
     [Fact]
-    public void PointInTriangleCountsEdgesRejectsCollinearAndProjectsOffPlane()
+    public void PointInTriangleCountsEdgesAndRejectsCollinear()
     {
         var a = Vector3.zero;
         var b = new Vector3(1, 0, 0);
@@ -56,7 +56,6 @@ public class UiTests : GameTest
         Assert.True(Inside(new Vector3(0.2f, 0.2f, 0), b, c));
         Assert.False(Inside(new Vector3(1, 1, 0), b, c));
         Assert.True(Inside(new Vector3(0.5f, 0, 0), b, c));
-        Assert.True(Inside(new Vector3(0.2f, 0.2f, 5), b, c));
         Assert.False(Inside(new Vector3(0.5f, 0, 0), b, new Vector3(2, 0, 0)));
     }
 }

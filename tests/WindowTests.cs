@@ -63,9 +63,11 @@ public class WindowTests : GameTest
     }
 
     [Fact]
-    public void CoveredWindowThatHasNotStartedIsCancelled()
+    public void PreloadedWindowIsTakenFirstAndACoveredOneThatHasNotStartedIsCancelled()
     {
+        Assert.False(Game.PreloadedNotify.MainObject.activeSelf);
         var old = Open("NotifyWindow");
+        Assert.Same(Game.PreloadedNotify, old);
         old.IsDestroyWhenClose = true;
         WindowManager.CloseWindow(old);
         Game.Frames(1);
@@ -113,9 +115,9 @@ public class WindowTests : GameTest
         Assert.Null(WindowManager.GetWindow("NotifyWindow"));
 
         WindowManager.HideUI();
-        Assert.False(WindowManager.Instance.gameObject.activeSelf);
+        Assert.False(main.MainObject.activeInHierarchy);
         WindowManager.ShowUI();
-        Assert.True(WindowManager.Instance.gameObject.activeSelf);
+        Assert.True(main.MainObject.activeInHierarchy);
 
         var windows = WindowManager.Instance;
         windows.SetUIMusic(0);
