@@ -15,7 +15,7 @@ namespace GameFramework
 
 namespace GameFramework.Resource
 {
-    public enum LoadResourceStatus { Success, NotExist }
+    public enum LoadResourceStatus { NotExist }
 
     public delegate void LoadAssetSuccessCallback(string assetName, object asset, float duration, object userData);
     public delegate void LoadAssetFailureCallback(string assetName, LoadResourceStatus status, string errorMessage, object userData);

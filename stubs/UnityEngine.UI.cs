@@ -29,10 +29,7 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.UI
 {
-    public class Image : Behaviour
-    {
-        public Sprite sprite;
-    }
+    public class Image : Behaviour { }
 
     public class Text : Behaviour
     {
