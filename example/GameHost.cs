@@ -45,7 +45,7 @@ public static class GameHost
         ResourceComponent.RegisterPrefab("Assets/Art/UI/Prefabs/NotifyWindow.prefab", notify);
         var bg = Prefab("bg1");
         bg.AddComponent<DeskBgCtr>();
-        ResourceComponent.RegisterPrefab("Assets/Art/Model/bg1.prefab", bg);
+        ResourceComponent.RegisterPrefab(AssetUtility.GetModelPrefabAsset("bg1"), bg);
         foreach (var food in new[] { "apple", "watermelon" })
         {
             var model = Prefab(food);
@@ -55,7 +55,7 @@ public static class GameHost
                 part.transform.SetParent(model.transform);
                 part.AddComponent<ShatterTool>();
             }
-            ResourceComponent.RegisterPrefab("Assets/Art/Model/" + food + ".prefab", model);
+            ResourceComponent.RegisterPrefab(AssetUtility.GetModelPrefabAsset(food), model);
         }
 
         var loading = new GameObject("ResLoading");
