@@ -123,9 +123,9 @@ public class WindowManager : MonoBehaviour, PreloadInterFace
     {
         ResourceManager.Load(AssetUtility.GetConfig("UIPath"),(asset)=>
         {
-            // Each config line is "name=assetPath"; a line without "=" makes item[1] throw, so the
-            // config must not end with a blank line.
-            string[] dataText = (asset as TextAsset).text.Split(new string[] { "\n" }, System.StringSplitOptions.None);
+            // Each config line is "name=assetPath"; empty lines, such as after a final newline, are
+            // skipped, and a line without "=" makes item[1] throw.
+            string[] dataText = (asset as TextAsset).text.Split(new string[] { "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
             // Counts every line, including ones whose load fails, so the ready callback still
             // fires once all loads have answered.
             int count = dataText.Length;
@@ -133,8 +133,8 @@ public class WindowManager : MonoBehaviour, PreloadInterFace
             {
                 dataText[i] = dataText[i].Replace("\r", "");
                 string[] item = dataText[i].Split(new string[] { "=" }, System.StringSplitOptions.None);
-                // Loads are asynchronous, so windows may register in any order, and a name
-                // appearing twice makes Dictionary.Add throw.
+                // Loads are asynchronous, so windows may register in any order; the table is static,
+                // so a later manager's load, or a name appearing twice, replaces the entry.
                 ResourceManager.Load(item[1], (obj) =>
                  {
                      GameObject prefab = obj as GameObject;
@@ -143,7 +143,7 @@ public class WindowManager : MonoBehaviour, PreloadInterFace
                          Printer.PrintBlue("加载窗口失败" + item[0]);
                      }
                      else
-                         WindowPrefabsInfo.Add(item[0],prefab);
+                         WindowPrefabsInfo[item[0]] = prefab;
                      --count;
                      // Only the last answering load reaches zero; with three lines, callBack runs
                      // after the third reply, whichever it is.
@@ -220,12 +220,7 @@ public class WindowManager : MonoBehaviour, PreloadInterFace
     }
     public void SetUIMusic(int state)
     {
-        // Writes only when the key already exists, so the new state is kept only in memory until
-        // the key is present.
-        if (PlayerPrefs.HasKey("UIMusic"))
-        {
-            PlayerPrefs.SetInt("UIMusic", state);
-        }
+        PlayerPrefs.SetInt("UIMusic", state);
         mCanPlaySound = state;
     }
 
@@ -316,7 +311,7 @@ public class WindowManager : MonoBehaviour, PreloadInterFace
             m_windowGoBack.Remove(win);
             m_subWindowGoList.Add(win);
         }
-        else
+        else if (flag == 0)
         {
             // Reached for a fresh instance; prefab is null here when the registered asset is null,
             // which makes GetComponent throw.
@@ -568,6 +563,8 @@ public class WindowManager : MonoBehaviour, PreloadInterFace
                     // entry in the hidden list.
                     if (!m_self.m_windowGoBack.Contains(win))
                         m_self.m_windowGoBack.Add(win);
+                    // 隐藏的子窗口移回CommonPannel，不随父窗口一起销毁
+                    win.CatchedTransform.parent = m_self.CommonPannel;
                 }
                 win.PostClose();
             }
@@ -705,8 +702,9 @@ public class WindowManager : MonoBehaviour, PreloadInterFace
                 {
                     prewin.OnActive();
                 }
-                m_self.m_currentWindow = prewin;
             }
+            // With no window beneath, no window is current any more.
+            m_self.m_currentWindow = prewin;
         }
         // OnClose runs after the stack is repaired, and PostClose runs only after the window has
         // left its list.
@@ -739,10 +737,10 @@ public class WindowManager : MonoBehaviour, PreloadInterFace
         Transform AlwaysTop = GameUtility.FindChild(m_uiRoot.transform,"AlwaysTop");
         Transform Normal = GameUtility.FindChild(m_uiRoot.transform, "Normal");
         Transform AlwaysBottom = GameUtility.FindChild(m_uiRoot.transform, "AlwaysBottom");
-        // Add throws if a second manager runs Awake, since parentDic is static and never cleared.
-        parentDic.Add(WindowBase.WindowSortType.AlwaysTop, AlwaysTop);
-        parentDic.Add(WindowBase.WindowSortType.AlwaysBottom, AlwaysBottom);
-        parentDic.Add(WindowBase.WindowSortType.Normal, Normal);
+        // parentDic is static, so a later manager replaces the layers of the one before.
+        parentDic[WindowBase.WindowSortType.AlwaysTop] = AlwaysTop;
+        parentDic[WindowBase.WindowSortType.AlwaysBottom] = AlwaysBottom;
+        parentDic[WindowBase.WindowSortType.Normal] = Normal;
 
         if (CommonPannel == null)
             CommonPannel = m_uiRoot.transform;

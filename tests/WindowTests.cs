@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -60,6 +61,17 @@ public class WindowTests : GameTest
         WindowManager.CloseWindow(sub);
         Assert.Same(WindowManager.Instance.CommonPannel, sub.CatchedTransform.parent);
         Assert.Same(main, WindowManager.GetCurrentWindow());
+
+        // A singleton child moved under another parent is listed once, so after a close it opens anew.
+        var other = new GameObject("OtherParent").AddComponent<WindowBase>();
+        Assert.Same(sub, WindowManager.OpenSubWindow("NotifyWindow", main));
+        Assert.Same(sub, WindowManager.OpenSubWindow("NotifyWindow", other));
+        Assert.Same(other, sub.ParentWindow);
+        WindowManager.CloseWindow(sub);
+        Assert.Same(sub, WindowManager.OpenSubWindow("NotifyWindow", other));
+        Assert.Same(other.CatchedTransform, sub.CatchedTransform.parent);
+        Assert.False(sub.Closed);
+        WindowManager.CloseWindow(sub);
     }
 
     [Fact]
@@ -104,6 +116,48 @@ public class WindowTests : GameTest
         Assert.Same(main, WindowManager.GetCurrentWindow());
         Assert.Contains("OnOpen", log);
         Assert.Contains("OnActive", log);
+
+        WindowManager.CloseCurrentWindow();
+        Assert.Null(WindowManager.GetCurrentWindow());
+        WindowManager.CloseAllWindowReturnToFirst();
+        Assert.Same(main, WindowManager.GetCurrentWindow());
+
+        // A child outlives its parent that is destroyed on close; the first window opens anew.
+        main.IsDestroyWhenClose = true;
+        var sub = WindowManager.OpenSubWindow("NotifyWindow", main);
+        WindowManager.CloseAllWindow();
+        Game.Frames(1);
+        Assert.True(main == null);
+        Assert.False(sub == null);
+        Assert.Same(WindowManager.Instance.CommonPannel, sub.CatchedTransform.parent);
+        WindowManager.CloseAllWindowReturnToFirst();
+        Game.Frames(2);
+        Assert.True(Main.Actived);
+    }
+
+    [Fact]
+    public void AManagerThatWakesAfterTheOldOneIsGoneLoadsTheWindows()
+    {
+        var self = typeof(WindowManager).GetField("m_self", BindingFlags.NonPublic | BindingFlags.Static);
+        var old = WindowManager.Instance;
+        // As after a scene reload: the old manager is gone when the new one wakes.
+        self.SetValue(null, null);
+        var go = new GameObject("NextSceneUI");
+        try
+        {
+            string log = Game.Capture(() =>
+            {
+                var next = go.AddComponent<WindowManager>();
+                next.StartLoad();
+                Game.Until(() => next.IsReady);
+            });
+            Assert.DoesNotContain("ArgumentException", log);
+        }
+        finally
+        {
+            Object.DestroyImmediate(go);
+            self.SetValue(null, old);
+        }
     }
 
     [Fact]
@@ -122,8 +176,7 @@ public class WindowTests : GameTest
         var windows = WindowManager.Instance;
         windows.SetUIMusic(0);
         Assert.Equal(0, windows.mCanPlaySound);
-        Assert.False(PlayerPrefs.HasKey("UIMusic"));
-        PlayerPrefs.SetInt("UIMusic", 1);
+        Assert.True(PlayerPrefs.HasKey("UIMusic"));
         windows.SetUIMusic(0);
         Assert.Equal(0, PlayerPrefs.GetInt("UIMusic"));
         windows.SetUIMusic(1);
