@@ -98,10 +98,9 @@ public class XLuaMgr : SingletonCS<XLuaMgr>,PreloadInterFace
     public void StartLoad()
     {
         GameEntry.Instance.CheckVision((string serVersion) => {
-            // Both versions are parsed as floats, so "1.10" compares equal to "1.1" and lower than
-            // "1.9".
-            var clientv = float.Parse(Application.version);
-            var serverv = float.Parse(serVersion);
+            // Versions compare part by part, so "1.10" is newer than "1.9".
+            var clientv = new Version(Application.version);
+            var serverv = new Version(serVersion);
             if (clientv < serverv)
             {
                 GameUtility.UpdateVersion();
@@ -129,9 +128,8 @@ public class XLuaMgr : SingletonCS<XLuaMgr>,PreloadInterFace
             ResourceManager.Load(AssetUtility.GetConfig("LuaPath"), (obj)=> {
                 
                 TextAsset t = obj as TextAsset;
-                // Only "\r\n" separates entries, so a list saved with bare "\n" line endings
-                // becomes a single entry.
-                string[] temp = t.text.Split(new string[] { "\r\n" }, StringSplitOptions.None);
+                // Entries end in "\r\n" or a bare "\n".
+                string[] temp = t.text.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None);
                 Debug.Log("-----------luaPaht:"+t.text);
                 // The count starts at the number of lines and drops once per blank line and once
                 // per finished load, success or failure; Init runs when it reaches zero.

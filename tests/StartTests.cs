@@ -28,9 +28,21 @@ public class StartTests : GameTest
             Assert.Contains("OpenURL " + SingletonCS<LuaWebMgr>.Instance.UpdateURL, log);
             Assert.DoesNotContain("luaPaht", log);
             Assert.False(mgr.IsReady);
+
+            // Versions compare part by part: client 1.10 is newer than server 1.9.
+            Application.version = "1.10";
+            GameHost.Server.Version = "1.9";
+            var newer = new GameObject("NewerClient").AddComponent<XLuaMgr>();
+            log = Game.Capture(() =>
+            {
+                newer.StartLoad();
+                Game.Until(() => newer.IsReady);
+            });
+            Assert.DoesNotContain("OpenURL", log);
         }
         finally
         {
+            Application.version = "1.0";
             GameHost.Server.Version = "1.0";
         }
     }

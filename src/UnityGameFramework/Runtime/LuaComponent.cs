@@ -83,9 +83,9 @@ namespace UnityGameFramework.Runtime
         {
             ResourceManager.Load(AssetUtility.GetConfig("LuaPath"), (obj) =>
             {
-                // Only "\r\n" separates entries. "a\r\nb\r\n" gives ["a","b",""], so LoadCount
+                // Entries end in "\r\n" or a bare "\n". "a\r\nb\r\n" gives ["a","b",""], so LoadCount
                 // goes 3, then 2 after the blank is skipped.
-                string[] str=(obj as TextAsset).text.Split(new string[] { "\r\n" }, System.StringSplitOptions.None);
+                string[] str=(obj as TextAsset).text.Split(new string[] { "\r\n", "\n" }, System.StringSplitOptions.None);
                 LoadCount = str.Length;
                 for (int i = 0; i < str.Length; i++)
                 {
