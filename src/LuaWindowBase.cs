@@ -37,6 +37,7 @@ public class LuaWindowBase : WindowBase
         {
             Debug.Log("------name:" + gameObject.name.Replace("(Clone)", ""));
             Debug.LogError("没有找到Lua UI脚本！" + gameObject.name);
+            return;
         }
         // Hooks are read once here, so functions added to the Lua table later are not picked up.
         mluaOnClose = mScriptEnv.Get<LuaFunction>("OnClose");
